@@ -433,6 +433,14 @@ namespace WpfApplication1
 
         internal int CavasHeight { get; set; }
 
+        /// <summary>
+        /// the steps per revolution, rounded to a whole number so that the curve closes
+        /// </summary>
+        internal double Quality
+        {
+            set { _quality = Math.Round(value, 0); }
+        }
+
         internal double InnerRadius
         {
             get { return _graph.InnerRadius; }

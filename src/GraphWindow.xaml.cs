@@ -30,6 +30,7 @@ namespace WpfApplication1
                 innerRadiusSlider.Value, 
                 outerRadiusSlider.Value, 
                 positionSlider.Value);
+            spirograph.Quality = qualitySlider.Value;
 
             graphSurface.Softness = softnessSlider.Value;
 

@@ -32,6 +32,20 @@ namespace WpfApplication1.Tests
         }
 
         /// <summary>
+        /// line quality: the slider's value is rounded to whole steps per revolution
+        /// </summary>
+        [Fact]
+        public void QualitySetsTheStepsPerRevolution()
+        {
+            Spirograph spirograph = new Spirograph(500, 400, 10, 4, 3);
+            spirograph.Quality = 300.4;
+            List<Points> points = spirograph.GetPoints();
+
+            Assert.Equal(300 * 2, points.Count);
+            Assert.Equal(new Point(250 + 10 + 4 + 1 + 3, 200), points[points.Count - 1].ToPoint);
+        }
+
+        /// <summary>
         /// show circles: the pen sits at the line position from the moving circle's centre at the angle phi,
         /// and that centre goes round the canvas centre
         /// </summary>
