@@ -66,6 +66,11 @@ namespace WpfApplication1
             }
         }
 
+        private void exitButton_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
         private void innerRadiusSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (outerRadiusSlider != null)
