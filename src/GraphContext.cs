@@ -420,6 +420,7 @@ namespace WpfApplication1
                 pointXY.CenterX = _xCenter;
                 pointXY.CenterY = _yCenter;
                 pointXY.Phi = _graph.Phi;
+                pointXY.Position = _graph.Position;
                 points.Add(pointXY);
 
                 _oldGraph.PointX = _graph.PointX;

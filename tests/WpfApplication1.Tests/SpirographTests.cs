@@ -58,6 +58,7 @@ namespace WpfApplication1.Tests
                 Assert.Equal(pointXY.CenterY - (17 * Math.Sin(pointXY.Phi)), pointXY.ToPoint.Y, 6);
                 Assert.Equal(10, (new Point(pointXY.CenterX, pointXY.CenterY) - new Point(250, 200)).Length, 6);
                 Assert.Equal(-1, pointXY.Sign);
+                Assert.Equal(17, pointXY.Position);
             }
         }
     }
