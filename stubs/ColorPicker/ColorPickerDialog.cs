@@ -22,6 +22,7 @@ namespace Microsoft.Samples.CustomControls
             StackPanel panel = new StackPanel();
             panel.Margin = new Thickness(8);
             _swatch.Height = 40;
+            _swatch.Background = Brushes.Black;
             panel.Children.Add(_swatch);
             _red = AddSlider(panel, "red");
             _green = AddSlider(panel, "green");
