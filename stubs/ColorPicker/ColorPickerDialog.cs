@@ -15,7 +15,6 @@ namespace Microsoft.Samples.CustomControls
         private Slider _red;
         private Slider _green;
         private Slider _blue;
-        private Color _startingColor;
 
         public ColorPickerDialog()
         {
@@ -66,14 +65,8 @@ namespace Microsoft.Samples.CustomControls
         /// </summary>
         public Color StartingColor
         {
-            get
-            {
-                return _startingColor;
-            }
-
             set
             {
-                _startingColor = value;
                 _red.Value = value.R;
                 _green.Value = value.G;
                 _blue.Value = value.B;
