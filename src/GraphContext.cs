@@ -21,7 +21,7 @@ namespace WpfApplication1
         private Spirograph _graph;
         private Point _firstPoint;
         private bool _changed;
-        private int _animations;
+        private volatile int _animations;
         private Timer _timer;
         private DrawingContext _context;
         private Ellipse _fixedCircle;
@@ -39,7 +39,7 @@ namespace WpfApplication1
                 AnimationDelegate animationDelegate = new AnimationDelegate(AnimateGraphThreaded);
                 this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, animationDelegate);
 
-                if (_animations == (_points.Count - 1))
+                if (_animations >= (_points.Count - 1))
                 {
                     _timer.Stop();
                     AnimationDelegate animationGapDelegate = new AnimationDelegate(AnimateGraphGapThreaded);                    
@@ -66,8 +66,11 @@ namespace WpfApplication1
             _changed = true;
             _graph = graph;
             _points = _graph.GetPoints();
-            _firstPoint = _points[0].ToPoint;
-            _points.RemoveAt(0);
+            if (_points.Count > 0)
+            {
+                _firstPoint = _points[0].ToPoint;
+                _points.RemoveAt(0);
+            }
             this.InvalidateVisual();
         }
 
@@ -77,6 +80,7 @@ namespace WpfApplication1
         private void Draw(DrawingContext drawingContext)
         {
             this.Children.Clear();
+            _fixedCircle = null;
 
             if (_points != null && _points.Count > 0)
             {
@@ -277,6 +281,7 @@ namespace WpfApplication1
             // initialise the timer
             _context = drawingContext;
             _animations = 0;
+            if (_timer != null) { _timer.Dispose(); }
             _timer = new Timer();
             _timer.Interval = this.Velocity;
             _timer.Elapsed += _timer_Elapsed;
@@ -538,7 +543,7 @@ namespace WpfApplication1
         /// <returns>returns the last value of y</returns>
         private static int GreatestCommon(int x, int y)
         {
-            return (x % y == 0) ? y : GreatestCommon(y, x % y);
+            return (y == 0) ? x : GreatestCommon(y, x % y);
         }
     }
     

@@ -32,6 +32,15 @@ namespace WpfApplication1.Tests
         }
 
         /// <summary>
+        /// draw: an outer radius slider between -1 and 1 is no circle, so there is no curve to draw
+        /// </summary>
+        [Fact]
+        public void ZeroOuterRadiusGivesNoPoints()
+        {
+            Assert.Empty(new Spirograph(500, 400, 10, 0.5, 17).GetPoints());
+        }
+
+        /// <summary>
         /// line quality: the slider's value is rounded to whole steps per revolution
         /// </summary>
         [Fact]
