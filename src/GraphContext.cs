@@ -385,8 +385,8 @@ namespace WpfApplication1
         /// <param name="position">the line position (end to start of the track - d)</param>
         internal Spirograph(double canvasWidth, double canvasHeight, double innerRadius, double outerRadius, double position)
         {
-            this.CavasWidth = (int)Math.Round(canvasWidth, 0);
-            this.CavasHeight = (int)Math.Round(canvasHeight, 0);
+            this.CanvasWidth = (int)Math.Round(canvasWidth, 0);
+            this.CanvasHeight = (int)Math.Round(canvasHeight, 0);
             _graph = new Epicycloid((int)innerRadius, (int)outerRadius, (int)position);
             _oldGraph = new Epicycloid((int)innerRadius, (int)outerRadius, (int)position);
         }
@@ -412,8 +412,8 @@ namespace WpfApplication1
                 }
 
                 _graph.Phi = _graph.Theta * (1 + (_graph.InnerRadius / _graph.OuterRadius));
-                _xCenter = CavasWidth / 2 + (_graph.InnerRadius + _graph.OuterRadius + _graph.Sign) * Math.Cos(_graph.Theta);
-                _yCenter = CavasHeight / 2 - (_graph.InnerRadius + _graph.OuterRadius + _graph.Sign) * Math.Sin(_graph.Theta);
+                _xCenter = CanvasWidth / 2 + (_graph.InnerRadius + _graph.OuterRadius + _graph.Sign) * Math.Cos(_graph.Theta);
+                _yCenter = CanvasHeight / 2 - (_graph.InnerRadius + _graph.OuterRadius + _graph.Sign) * Math.Sin(_graph.Theta);
 
                 _graph.PointX = _xCenter + _graph.Position * Math.Cos(_graph.Phi);
                 _graph.PointY = _yCenter - _graph.Position * Math.Sin(_graph.Phi);
@@ -435,9 +435,9 @@ namespace WpfApplication1
             return points;
         }
 
-        internal int CavasWidth { get; set; }
+        internal int CanvasWidth { get; set; }
 
-        internal int CavasHeight { get; set; }
+        internal int CanvasHeight { get; set; }
 
         /// <summary>
         /// the steps per revolution, rounded to a whole number so that the curve closes
