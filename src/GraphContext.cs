@@ -408,7 +408,7 @@ namespace WpfApplication1
                 }
                 else
                 {
-                    _graph.Theta = (2 * Math.PI) * (double)i / _quality;
+                    _graph.Theta = (2 * Math.PI) * i / _quality;
                 }
 
                 _graph.Phi = _graph.Theta * (1 + (_graph.InnerRadius / _graph.OuterRadius));
